@@ -49,8 +49,9 @@ public class ButtonInfo : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 		LeanTween.cancel(buttonText2);
 		LeanTween.cancel(buttonText3);
 		
-		// On exit, only texts 1 and 3 go back to vanilla; text 2 keeps its colour.
+		// On exit, all three texts go back to vanilla.
 		LeanTween.value(buttonText1, buttonText1.GetComponent<TextMeshProUGUI>().color, ColorScript.vanilla, 0.15F).setIgnoreTimeScale(true).setOnUpdate( (Color val) => buttonText1.GetComponent<TextMeshProUGUI>().color = val );
+		LeanTween.value(buttonText2, buttonText2.GetComponent<TextMeshProUGUI>().color, ColorScript.vanilla, 0.15F).setIgnoreTimeScale(true).setOnUpdate( (Color val) => buttonText2.GetComponent<TextMeshProUGUI>().color = val );
 		LeanTween.value(buttonText3, buttonText3.GetComponent<TextMeshProUGUI>().color, ColorScript.vanilla, 0.15F).setIgnoreTimeScale(true).setOnUpdate( (Color val) => buttonText3.GetComponent<TextMeshProUGUI>().color = val );
 
 		// Needs the button two levels below a SkinScrollPanel so the skin info can be checked

@@ -1085,11 +1085,11 @@ public class Leaf : MonoBehaviour {
 		Color pColor;
 		HSBColor hsb = HSBColor.FromColor (new Color (0.84f, 1, 0.4f, 1));
 		for(sbyte i = 0; i < numParticlesAlive; i++) {
-			// The best-score rainbow colour is overwritten by the random hair colour on the next
-			// line, so feathers always end up hair-coloured.
+			// After a best score the feathers take rainbow colours instead of the hair colours.
 			if(gotBestScore) {
 				hsb.h = (hsb.h + 0.2f) % 1f;
 				m_Particles[i].color = hsb.ToColor();
+				continue;
 			}
 			pColor = DataScript.instance.birds[DataScript.selectedBirdIndex].hairColors[Random.Range(0, DataScript.instance.birds[DataScript.selectedBirdIndex].hairColors.Length)];
 			m_Particles[i].color = new Color(pColor.r + Random.Range(-0.15f, 0.15f), pColor.g + Random.Range(-0.15f, 0.15f), pColor.b + Random.Range(-0.15f, 0.15f));
@@ -1277,9 +1277,9 @@ public class Leaf : MonoBehaviour {
 					directive.transform.GetChild(0).localScale = new Vector3(2.3f, directive.transform.GetChild(0).localScale.y, directive.transform.GetChild(0).localScale.z);
 					if(thisCircleScript.inWater) {
 						thisCircleScript.inWater = false;
-						// Undoes the underwater slowdown, which divides speed by 0.3, before the
+						// Undoes the underwater slowdown, which multiplies speed by 0.4, before the
 						// circle is moved out of the water.
-						thisCircleScript.speed /= 0.3f;
+						thisCircleScript.speed /= 0.4f;
 					}
 					float xLimit = Camera.main.ScreenToWorldPoint(Vector3.right * Screen.width).x;
 					float yLimit = 5.2f;

@@ -113,7 +113,7 @@ public class PanelCoin : MonoBehaviour
                 LeanTween.scale(ci, Vector3.one * 0.57f, 0.2f).setLoopPingPong(1).setEase(LeanTweenType.easeOutCubic);
             }
         }
-        SetColor();
+        StartCoroutine(SetColor());
     }
 
     public void ScaleDown()
@@ -151,7 +151,7 @@ public class PanelCoin : MonoBehaviour
         });
         StartCoroutine(PlayCoinParticles());
         ShowCoinChange(earningAmount);
-        SetColor();
+        StartCoroutine(SetColor());
     }
 
     public void ShowCoinChange(int earningAmount)
@@ -195,6 +195,9 @@ public class PanelCoin : MonoBehaviour
 
     public IEnumerator SetColor()
     {
+        ColorScript.Palette palette = ColorScript.instance.palettes[ColorScript.instance.index];
+        coinBackground.GetComponent<UnityEngine.UI.Image>().color = palette.background;
+        coinButton.GetComponent<UnityEngine.UI.Image>().color = palette.foreground;
         yield break;
     }
 }

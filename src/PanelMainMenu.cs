@@ -91,6 +91,27 @@ public class PanelMainMenu: MonoBehaviour
         }
     }
 
+    public void MainMenuBirdPoop()
+    {
+        // The bird's newPoop drops onto the next hidden poop spot, which then shows; CleanPoops
+        // hides them again.
+        foreach (GameObject p in poops)
+        {
+            if (!p.activeSelf)
+            {
+                Vector3 start = newPoop.transform.position;
+                newPoop.SetActive(true);
+                LeanTween.move(newPoop, p.transform.position, 0.4f).setEase(LeanTweenType.easeInQuad).setOnComplete(() =>
+                {
+                    newPoop.SetActive(false);
+                    newPoop.transform.position = start;
+                    p.SetActive(true);
+                });
+                return;
+            }
+        }
+    }
+
     void SetMainMenuBird()
     {
         DataScript.Bird currentBird = DataScript.instance.birds[DataScript.selectedBirdIndex];
