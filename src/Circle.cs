@@ -175,7 +175,7 @@ public class Circle : MonoBehaviour {
         if(firstCircle) {
             firstCircleType++;
 
-            if(firstCircleType <= 2) {
+            if(firstCircleType <= 3) {
                 if(!leaf) leaf = GameObject.FindGameObjectWithTag("Leaf");
 
                 GameObject dir = GameObject.FindGameObjectWithTag("Directive");

@@ -73,7 +73,11 @@ namespace UnityEngine {
 			Triggers.Step();
 			Run(1);
 			RunCoroutines(false);
-			LeanTween.Update();
+			try {
+				LeanTween.Update();
+			} catch (Exception x) {
+				Report(x);
+			}
 			for (int i = 0; i < comps.Count; i++)
 				if (comps[i].enableCalled) comps[i].EngineUpdate();
 			Run(2);
@@ -95,6 +99,10 @@ namespace UnityEngine {
 				pendingAsync = null;
 			}
 			RunPendingLoads();
+		}
+
+		internal static void Report(Exception e) {
+			output("[exception] " + e.GetType().Name + ": " + e.Message + " in " + e.TargetSite?.DeclaringType?.Name + "." + e.TargetSite?.Name);
 		}
 
 		// 0 FixedUpdate, 1 Update, 2 LateUpdate, for started, enabled behaviours on active objects.

@@ -174,7 +174,7 @@ namespace UnityEngine {
 
 		public int positionCount { get { return positions.Length; } }
 
-		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
+		public void SetVertexCount(int count) { System.Array.Resize(ref positions, Mathf.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetColors(Color start, Color end) { }
 	}

@@ -32,6 +32,14 @@ namespace UnityEngine {
 			go.kept = true;
 		}
 
+		// Components of active scene objects, in creation order.
+		public static T[] FindObjectsOfType<T>() where T : Object {
+			List<T> list = new List<T>();
+			foreach (GameObject g in EngineHost.objects)
+				if (g.activeInHierarchy) list.AddRange(g.GetComponents<T>());
+			return list.ToArray();
+		}
+
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, true, position, rotation); }
 	}
@@ -252,7 +260,13 @@ namespace UnityEngine {
 
 		// Runs up to the next yield; a finished nested coroutine resumes its waiter at once.
 		internal void Step() {
-			if (!e.MoveNext()) {
+			bool more = false;
+			try {
+				more = e.MoveNext();
+			} catch (Exception x) {
+				EngineHost.Report(x);
+			}
+			if (!more) {
 				done = true;
 				if (waiter != null && !waiter.done) waiter.Step();
 				return;
@@ -390,9 +404,16 @@ namespace UnityEngine {
 			return m;
 		}
 
+		// As in Unity, a script's exception is reported and the engine goes on with the next call.
 		internal static void Call(MonoBehaviour mb, MethodInfo m, object[] args = null) {
 			if (m == null) return;
-			IEnumerator e = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null) as IEnumerator;
+			IEnumerator e;
+			try {
+				e = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null) as IEnumerator;
+			} catch (Exception x) {
+				EngineHost.Report(x);
+				return;
+			}
 			if (e != null) mb.StartCoroutine(e);
 		}
 
@@ -440,12 +461,12 @@ namespace UnityEngine {
 				if (ch[i].go.active) Deactivate(ch[i].go);
 		}
 
-		// Awake + OnEnable for every component not yet woken on an active scene object (after a scene build or Instantiate).
+		// Awake + OnEnable, where not yet called, for the components on active scene objects (after a scene build or Instantiate).
 		internal static void WakeAll(GameObject root) {
 			if (root != null) { if (!EngineHost.building && root.activeInHierarchy) Activate(root); return; }
 			for (int i = 0; i < EngineHost.comps.Count; i++) {
 				Component c = EngineHost.comps[i];
-				if (!c.awoken && !c.destroyed && c.go.activeInHierarchy) Wake(c);
+				if (!c.enableCalled && !c.destroyed && c.go.activeInHierarchy) Wake(c);
 			}
 		}
 
