@@ -21,7 +21,7 @@ public static partial class Scenes {
 		PanelShop shop = shopObj.C<PanelShop>();
 
 		// Main menu: play, shop, about, gift, multiplayer, Play Games buttons, the title bird and its poops.
-		menu.logoText = Text("LogoText", menuObj, "<b>Soar</b>");
+		menu.logoText = Text("LogoText", menuObj, "<b>Lake Bird</b>");
 		menu.logoText.AddComponent<OpenUpScript>();
 		GameObject buttonsObj = menu.menu = Ui("Menu", menuObj, typeof(CanvasGroup));
 		AnimBtn("ButtonPlay", buttonsObj, "PLAY", () => { menu.SetStatus(false); inGame.SetStatus(true); inGame.Tapped(); });
@@ -114,7 +114,7 @@ public static partial class Scenes {
 		}
 
 		// About: the credits and their links.
-		Text("Credits", aboutObj, "<b>Soar</b>\nA game by Example Studio");
+		Text("Credits", aboutObj, "<b>Lake Bird</b>\nA game by Example Studio");
 		string[] credits = { "ButtonFacebook", "ButtonTwitter", "ButtonStore", "ButtonSupport" };
 		for(int i = 0; i < credits.Length; i++) {
 			GameObject c = Btn(credits[i], aboutObj, null, typeof(ButtonCredits));
@@ -141,7 +141,7 @@ public static partial class Scenes {
 		daily.coinIndicator = CoinCounter("ButtonCoinDaily", dailyObj, earnObj, true);
 		AnimBtn("ButtonCollect", dailyObj, "COLLECT", daily.Collect);
 		PanelRateGame rate = rateObj.C<PanelRateGame>();
-		Text("Question", rateObj, "Do you like <b>Soar</b>?");
+		Text("Question", rateObj, "Do you like <b>the game</b>?");
 		AnimBtn("ButtonYes", rateObj, "YES", () => rate.Answer(true));
 		AnimBtn("ButtonNo", rateObj, "NO", () => rate.Answer(false));
 

@@ -121,7 +121,7 @@ public class DataScript : MonoBehaviour {
 	};
 
 	static readonly int[] powerUpTypes = { 11, 12, 13, 14, 15, 16, 17, 18, 21, 22, 23 };
-	static readonly string[] ranks = { "Hatchling", "Fledgling", "Flyer", "Glider", "Soarer", "Ace", "Legend" };
+	static readonly string[] ranks = { "Hatchling", "Fledgling", "Flyer", "Glider", "Highflyer", "Ace", "Legend" };
 	static readonly int[] rankScores = { 0, 10, 25, 50, 100, 200, 400 };
 	// Set once a bird on trial (onTrial 2) has flown a round, so CheckForTrial knows it is over.
 	bool trialFlown;
