@@ -183,6 +183,7 @@ public static partial class Scenes {
 		toast.C<Toast>().bird = Img("Bird", toast).Off();
 		GameObject rank = mc.rankToast = Panel("ToastRankUp", ui, typeof(ToastRankUp), "ToastRankUp");
 		rank.C<ToastRankUp>().text = Text("Text", rank);
+		rank.C<ToastRankUp>().bird = Img("Bird", rank).Off();
 	}
 
 	// The title bird: animator states and the events BirdSound answers, the hair burst, its eight parts.
