@@ -62,6 +62,12 @@ public static partial class Scenes {
 		return go;
 	}
 
+	// The idle colour of a button part: the hover exits tween back to it.
+	static GameObject Tint(this GameObject go, Color c) {
+		go.C<Image>().color = c;
+		return go;
+	}
+
 	static GameObject Off(this GameObject go) {
 		go.SetActive(false);
 		return go;
@@ -80,6 +86,7 @@ public static partial class Scenes {
 	static GameObject Text(string name, GameObject parent, string text = "", string tag = "Untagged") {
 		GameObject go = Ui(name, parent, typeof(TextMeshProUGUI)).Tag(tag);
 		go.C<TextMeshProUGUI>().text = text;
+		go.C<TextMeshProUGUI>().color = ColorScript.vanilla;
 		return go;
 	}
 
@@ -102,7 +109,7 @@ public static partial class Scenes {
 		GameObject go = Btn(name, parent, click, typeof(ButtonAnimate));
 		ButtonAnimate a = go.C<ButtonAnimate>();
 		a.buttonBackground = Img("Background", go, false);
-		a.buttonImage = Img("Icon", go);
+		a.buttonImage = Img("Icon", go).Tint(ColorScript.vanilla);
 		a.scaleFrom = 1;
 		a.scaleTo = 1.1f;
 		Text("Label", go, label);

@@ -34,7 +34,7 @@ public static partial class Scenes {
 		ButtonLeaderboard lb = board.C<ButtonLeaderboard>();
 		board.C<Button>().onClick.AddListener(lb.OnClick);
 		lb.buttonBackground = Img("Background", board, false);
-		lb.buttonImage = Img("Icon", board);
+		lb.buttonImage = Img("Icon", board).Tint(ColorScript.vanilla);
 		board.Scale(0.6f);
 		menu.achievementsButton = AnimBtn("ButtonAchievements", buttonsObj, "ACHIEVEMENTS", () => DataScript.instance.SignIn(1));
 		menu.questsButton = AnimBtn("ButtonQuests", buttonsObj, "QUESTS", () => DataScript.instance.SignIn(6));
@@ -104,13 +104,11 @@ public static partial class Scenes {
 		GameObject content = Ui("Content", skins);
 		for(int i = 0; i < 3; i++) {
 			ButtonInfo info = Ui("SkinInfo", content, typeof(ButtonInfo)).C<ButtonInfo>();
-			info.buttonBackground = Img("Background", info.gameObject);
-			info.buttonImage = Img("Image", info.gameObject);
+			info.buttonBackground = Img("Background", info.gameObject).Tint(new Color32(0, 0, 0, 30)).Scale(0.5f);
+			info.buttonImage = Img("Image", info.gameObject).Tint(ColorScript.vanilla);
 			info.buttonText1 = Text("SkinName", info.gameObject);
 			info.buttonText2 = Text("SkinState", info.gameObject);
 			info.buttonText3 = Text("SkinUse", info.gameObject);
-			info.scaleFrom = 0.5f;
-			info.scaleTo = 0.55f;
 		}
 
 		// About: the credits and their links.
@@ -122,7 +120,7 @@ public static partial class Scenes {
 			c.C<Button>().onClick.AddListener(bc.OnClick);
 			bc.type = i;
 			bc.buttonBackground = Img("Background", c, false);
-			bc.buttonImage = i == 1 || i == 2 ? Img("Icon", c) : Text("Label", c, i == 0 ? "Facebook" : "Support");
+			bc.buttonImage = i == 1 || i == 2 ? Img("Icon", c).Tint(ColorScript.vanilla) : Text("Label", c, i == 0 ? "Facebook" : "Support");
 			c.Scale(0.75f);
 		}
 
@@ -216,10 +214,10 @@ public static partial class Scenes {
 		b.scaleTo = 0.75f;
 		b.buttonBackground = Img("Background", go, false);
 		b.coinText = Text("CoinText", go, "0", "CoinText");
-		b.coinImage = b.buttonImage = Img("CoinImage", go).Tag("CoinImage");
-		b.buttonExtraImage = Img("Plus", go);
-		b.buttonExtraImage2 = Img("Shine", go);
-		b.buttonExtraImage3 = Img("Edge", go);
+		b.coinImage = b.buttonImage = Img("CoinImage", go).Tag("CoinImage").Tint(ColorScript.vanilla);
+		b.buttonExtraImage = Img("Plus", go).Tint(gold);
+		b.buttonExtraImage2 = Img("Shine", go).Tint(gold);
+		b.buttonExtraImage3 = Img("Edge", go).Tint(gold);
 		b.coinEarnedText = Text("CoinEarnedText", go, "", "CoinEarnedText");
 		b.coinEarnedText.C<TextMeshProUGUI>().enabled = false;
 		b.rays = Img("Rays", go);
@@ -233,6 +231,8 @@ public static partial class Scenes {
 		return go;
 	}
 
+	static readonly Color gold = new Color32(255, 235, 111, 255);
+
 	// A ButtonBonus with the parts its hover tweens (background, arrow, image, coin image, text).
 	static ButtonBonus BonusBtn(string name, GameObject parent, int index, string label) {
 		GameObject go = Btn(name, parent, null, typeof(ButtonBonus));
@@ -240,10 +240,12 @@ public static partial class Scenes {
 		go.C<Button>().onClick.AddListener(b.OnClick);
 		b.bonusIndex = index;
 		b.background = Img("Background", go, false);
-		b.arrow = Img("Arrow", go);
-		b.image = Img("Image", go);
-		b.coinImage = Img("CoinImage", go);
+		b.arrow = Img("Arrow", go).Tint(ColorScript.vanilla);
+		b.image = Img("Image", go).Tint(ColorScript.vanilla);
+		b.coinImage = Img("CoinImage", go).Tint(gold);
 		b.text = Text("Text", go, label);
+		// The rest sizes its hover exits return to: 0.7 trial, 1 buy, 0.38 the offers and prize.
+		go.Scale(index == 7 ? 0.7f : index == 8 ? 1 : 0.38f);
 		return b;
 	}
 }
