@@ -30,14 +30,19 @@ public static partial class Scenes {
 		AnimBtn("ButtonGift", buttonsObj, "GIFT", () => { menu.SetStatus(false); giftObj.C<PanelGift>().SetStatus(true); });
 		menu.multiplayerButton = AnimBtn("ButtonMultiplayer", buttonsObj, "MULTIPLAYER", () => menu.SetForMultiplayer(true));
 		menu.multiplayerButton.AddComponent<ButtonMultiplayer>();
-		GameObject board = menu.leaderboardsButton = Btn("ButtonLeaderboard", buttonsObj, null, typeof(ButtonLeaderboard));
+		// The Play Games pop-out (PanelToggle), built closed; MainCamera.CloseAllPanels closes it.
+		GameObject gpgs = Ui("PanelGPGS", buttonsObj, typeof(CanvasGroup), typeof(PanelToggle)).Tag("PanelGPGS").Scale(0);
+		gpgs.C<CanvasGroup>().alpha = 0;
+		gpgs.C<CanvasGroup>().interactable = false;
+		AnimBtn("ButtonPlayGames", buttonsObj, "PLAY GAMES", () => gpgs.C<PanelToggle>().SetPanel(true));
+		GameObject board = menu.leaderboardsButton = Btn("ButtonLeaderboard", gpgs, null, typeof(ButtonLeaderboard));
 		ButtonLeaderboard lb = board.C<ButtonLeaderboard>();
 		board.C<Button>().onClick.AddListener(lb.OnClick);
 		lb.buttonBackground = Img("Background", board, false);
 		lb.buttonImage = Img("Icon", board).Tint(ColorScript.vanilla);
 		board.Scale(0.6f);
-		menu.achievementsButton = AnimBtn("ButtonAchievements", buttonsObj, "ACHIEVEMENTS", () => DataScript.instance.SignIn(1));
-		menu.questsButton = AnimBtn("ButtonQuests", buttonsObj, "QUESTS", () => DataScript.instance.SignIn(6));
+		menu.achievementsButton = AnimBtn("ButtonAchievements", gpgs, "ACHIEVEMENTS", () => DataScript.instance.SignIn(1));
+		menu.questsButton = AnimBtn("ButtonQuests", gpgs, "QUESTS", () => DataScript.instance.SignIn(6));
 		menu.info = Text("Info", menuObj, "Waiting for an <b>opponent</b>...");
 		menu.info.C<TextMeshProUGUI>().enabled = false;
 		menu.birdBubble = Img("BirdBubble", menuObj).Tag("PromotionBubble").Off();

@@ -61,7 +61,7 @@ public class MenuTests {
 
 	[Fact]
 	public void MultiplayerWaitsForAnOpponentUntilCancelled() {
-		Launch g = Launch.Menu("wait 6\nclick ButtonLeaderboard\nclick ButtonAbout\nwait 1\nkey escape\nwait 2\nclick ButtonMultiplayer\nwait 1");
+		Launch g = Launch.Menu("wait 6\nclick ButtonPlayGames\nclick ButtonLeaderboard\nclick ButtonAbout\nwait 1\nkey escape\nwait 2\nclick ButtonMultiplayer\nwait 1");
 		Screen s = g.Screen();
 		Assert.Equal("MainMenu(Multiplayer)", s.panels);
 		Assert.Equal("Waiting for an opponent...", s.Text("Info"));
@@ -76,7 +76,7 @@ public class MenuTests {
 
 	[Fact]
 	public void LeaderboardOfflineToastsSignedInShowsOtherwiseSignsIn() {
-		Launch g = Launch.Menu();
+		Launch g = Launch.Menu("wait 6\nclick ButtonPlayGames\nwait 0.5");
 		Assert.DoesNotContain("[", g.Play("network off\nclick ButtonLeaderboard"));
 		Assert.Equal("Please check your internet connection.", g.Screen().Text("Toast/Text"));
 		string signIn = g.Play("network on\nclick ButtonLeaderboard");
@@ -85,6 +85,9 @@ public class MenuTests {
 		string shown = g.Play("click ButtonLeaderboard");
 		Assert.DoesNotContain("[signin]", shown);
 		Assert.Contains("[leaderboard] shown", shown);
+		// The back key closes the Play Games pop-out with the other panels.
+		g.Play("key escape\nwait 1");
+		Assert.False((bool)g.Comp(g.Find("PanelGPGS"), "CanvasGroup").interactable);
 	}
 
 	[Fact]

@@ -88,7 +88,7 @@ public class SceneryTests {
 	// colour; leaving brings back the resting scale and the idle cream colour.
 	[Theory]
 	[InlineData("", "ButtonPlay", 1.1f, "ButtonPlay/Icon")]
-	[InlineData("", "ButtonLeaderboard", 0.67f, "ButtonLeaderboard/Icon")]
+	[InlineData("click ButtonPlayGames", "ButtonLeaderboard", 0.67f, "ButtonLeaderboard/Icon")]
 	[InlineData("", "ButtonCoin", 0.75f, "ButtonCoin/CoinImage")]
 	[InlineData("click ButtonAbout", "ButtonFacebook", 0.87f, "ButtonFacebook/Label")]
 	[InlineData("click ButtonCoin", "TileAd", 0.5f, null)]
