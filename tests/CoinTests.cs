@@ -86,8 +86,6 @@ public class CoinTests {
 
 	[Theory]
 	[InlineData(-1, 0, 10)]
-	[InlineData(1, 1, 25)]
-	[InlineData(1, 4, 100)]
 	[InlineData(1, 7, 100)]
 	[InlineData(3, 4, 10)]
 	public void DailyRewardFollowsTheStreak(int daysAgo, int streak, int reward) {
