@@ -49,10 +49,6 @@ namespace UnityEngine {
 
 		public static void PressKey(KeyCode key) { Input.pressed.Add(key); }
 
-		public static void Advance(float seconds) {
-			for (int n = (int)Math.Ceiling(seconds / frameStep - 1e-3); n > 0; n--) Step();
-		}
-
 		public static void Step() {
 			stepping = true;
 			Time.frameCount++;
@@ -179,7 +175,6 @@ namespace UnityEngine {
 	public struct Touch {
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public enum KeyCode {
@@ -250,7 +245,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) { EngineHost.output("[log] " + message); }
-		public static void LogWarning(object message) { EngineHost.output("[warning] " + message); }
 		public static void LogError(object message) { EngineHost.output("[error] " + message); }
 	}
 }

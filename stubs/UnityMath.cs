@@ -223,8 +223,6 @@ namespace UnityEngine {
 		public const float PI = (float)System.Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return System.Math.Abs(f); }
 		public static int Abs(int i) { return System.Math.Abs(i); }
@@ -236,12 +234,6 @@ namespace UnityEngine {
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float LerpAngle(float a, float b, float t) {
-			float d = Repeat(b - a, 360);
-			if (d > 180) d -= 360;
-			return a + d * Clamp01(t);
-		}
-		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0, length); }
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
@@ -249,14 +241,8 @@ namespace UnityEngine {
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Round(float f) { return (float)System.Math.Round(f); }
 		public static float Floor(float f) { return (float)System.Math.Floor(f); }
-		public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
-		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
-		public static bool Approximately(float a, float b) {
-			return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
-		}
 	}
 
 	public static class Random {

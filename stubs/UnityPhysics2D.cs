@@ -4,14 +4,12 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public class Rigidbody2D : Component {
-		public bool isKinematic;
 	}
 
 	public class Collider2D : Behaviour {
 		static int count;
 		internal readonly int serial = ++count;
 
-		public bool isTrigger;
 		public Vector2 offset;
 
 		// Unity 4.x name of offset.
