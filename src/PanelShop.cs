@@ -7,26 +7,8 @@ using TMPro;
 /// PanelInGame's hide) and SetStatus(true); inside, ButtonBonus 7 (trial), 8 (buy or select) and
 /// 9 (prize, under an OfferBanner) call ButtonBonus.OnClick; the back key closes it.
 /// </summary>
-public class PanelShop : MonoBehaviour {
-	CanvasGroup myGroup;
-	Canvas myCanvas;
-	RectTransform myRT;
+public class PanelShop : SlidePanel {
 	public GameObject buttonTrial, buttonBuy, buttonPrize, trialBird, skinScrollPanel, coinIndicator;
-	public bool UIStatus;
-
-	void Awake() {
-		myRT = GetComponent<RectTransform>();
-		myGroup = GetComponent<CanvasGroup>();
-		myCanvas = GetComponent<Canvas>();
-	}
-
-	public void SetAlpha(float val) {
-		myGroup.alpha = val;
-	}
-
-	public void OnAnimationFinish() {
-		myCanvas.enabled = false;
-	}
 
 	/// <summary>
 	/// Trial only for a locked bird; the buy button shows the price, or SELECT once the bird is
@@ -54,30 +36,16 @@ public class PanelShop : MonoBehaviour {
 		buttonPrize.GetComponent<ButtonBonus>().SetState(prize);
 	}
 
-	public void SetStatus(bool status) {
-		UIStatus = status;
-		LeanTween.cancel(gameObject);
-		GetComponent<GraphicRaycaster>().enabled = status;
+	public override void SetStatus(bool status) {
 		if(status) {
 			trialBird.GetComponent<BirdTrial>().Pick();
 			// A prize banner dismissed after collecting comes back for the next objective.
 			buttonPrize.transform.parent.gameObject.SetActive(true);
 			SetButtons();
 			skinScrollPanel.GetComponent<SkinScrollPanel>().CheckSkinInfo();
-			ColorScript.instance.SetColors();
-			Camera.main.GetComponent<MainCamera>().SetTargetY(0);
-			myRT.anchoredPosition = Vector2.up * -250;
-			myGroup.alpha = 0;
-			myCanvas.enabled = true;
-			LeanTween.move(myRT, Vector3.zero, 0.75f).setEase(LeanTweenType.easeOutCubic);
-			LeanTween.value(gameObject, SetAlpha, myGroup.alpha, 1, 0.5f).setEase(LeanTweenType.easeOutCubic);
-			DataScript.panelCurrent = gameObject;
+		}
+		base.SetStatus(status);
+		if(status)
 			DataScript.currentCoinIndicator = coinIndicator;
-		}
-		else {
-			LeanTween.move(myRT, Vector3.down * 350, 0.75f).setEase(LeanTweenType.easeOutCubic);
-			LeanTween.value(gameObject, SetAlpha, myGroup.alpha, 0, 0.5f).setEase(LeanTweenType.easeOutCubic).setOnComplete(OnAnimationFinish);
-			DataScript.panelLast = gameObject;
-		}
 	}
 }
