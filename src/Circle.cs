@@ -531,7 +531,7 @@ public class Circle : MonoBehaviour {
 
                     // The very first created circle spawns near the centre. Later ones scale with
                     // the camera size: size 10 halves posID.
-                    if(leafScript != null && leafScript.createdCircleCount < 1)
+                    if(leafScript != null && circleCount == 1)
                         posID /= 5;
                     else posID = Mathf.RoundToInt(posID * (5.0f / Camera.main.orthographicSize));
 

@@ -1115,7 +1115,6 @@ public class Leaf : MonoBehaviour {
 					myShield.SetActive(false);
 				});
 				CreateExplosion(8, clsn.gameObject.transform.position, null);
-				clsn.gameObject.GetComponent<Circle>().Reset();
 			} else {
 				ground.GetComponent<Ground>().GameOver(clsn.gameObject);
 			}
