@@ -21,8 +21,9 @@ public static partial class Scenes {
 		mc.myEventSystem = Go("EventSystem", null, typeof(EventSystem));
 
 		// Scenery: drifting clouds and mist, mountain and tree rows (parallax), rocks, fish, the lake.
-		mc.cloudScreen = Go("CloudScreen", null).At(0, 0, 2);
-		float[] cloud = { -6, 3.5f, 1.2f, 1, 4.2f, 2, 6, 2.6f, 1.6f };
+		// The cloud layer starts where MainCamera.SetTargetY puts it for the menu (y -19), its clouds in the menu's sky.
+		mc.cloudScreen = Go("CloudScreen", null).At(0, -19, 2);
+		float[] cloud = { -6, 27.5f, 1.2f, 1, 28.2f, 2, 6, 26.6f, 1.6f };
 		for(int i = 0; i < cloud.Length; i += 3)
 			Go("Cloud", mc.cloudScreen, typeof(SpriteRenderer), typeof(Cloud)).Tag("Cloud").At(cloud[i], cloud[i + 1]).Scale(cloud[i + 2]);
 		for(int i = 0; i < 2; i++) {
