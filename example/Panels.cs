@@ -87,8 +87,9 @@ public static partial class Scenes {
 		share.C<Button>().onClick.AddListener(shareScript.ShareScreenshot);
 		string[] offers = { "Ad", "Share", "Follow", "Like", "Review", "Download", "Offers" };
 		string[] offerTexts = { "Watch an <b>ad</b>", "Share <b>+25</b>", "Follow <b>+50</b>", "Like <b>+50</b>", "Review <b>+50</b>", "More <b>games</b>", "Free <b>offers</b>" };
+		inGame.offerBanners = new GameObject[offers.Length];
 		for(int i = 0; i < offers.Length; i++)
-			BonusBtn("ButtonOffer" + offers[i], Ui("Offer" + offers[i], over, typeof(OfferBanner)), i, offerTexts[i]).shareButton = share;
+			BonusBtn("ButtonOffer" + offers[i], inGame.offerBanners[i] = Ui("Offer" + offers[i], over, typeof(OfferBanner)), i, offerTexts[i]).shareButton = share;
 
 		// Shop: trial bird, try (7), buy or select (8), objective prize (9) and the skins priced -1.
 		shop.coinIndicator = CoinCounter("ButtonCoinShop", shopObj, earnObj);

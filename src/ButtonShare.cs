@@ -6,6 +6,6 @@ using UnityEngine;
 /// </summary>
 public class ButtonShare : MonoBehaviour {
 	public void ShareScreenshot() {
-		ShareSheet.ShareScreenshot("My best score is " + DataScript.highScore + "! market://details?id=com.examplestudio.soar");
+		ShareSheet.ShareScreenshot("My best score is " + DataScript.highScore + "!");
 	}
 }

@@ -355,7 +355,7 @@ public class DataScript : MonoBehaviour {
 			if (intent == 1)
 				Social.ShowLeaderboardUI();
 			else if (intent == 6)
-				Debug.Log("Quests shown");
+				GooglePlayGames.PlayGamesPlatform.Instance.ShowQuestsUI();
 		});
 	}
 

@@ -15,6 +15,8 @@ public class PanelInGame : MonoBehaviour {
 	public GameObject leaf;
 	public GameObject gameOverView, resultsText;
 	public GameObject coinIndicator;
+	// The game-over view's OfferBanners, in ButtonBonus order (2 follow, 3 like, 4 review).
+	public GameObject[] offerBanners;
 
 	Canvas myCanvas;
 	CanvasGroup myGroup;
@@ -94,6 +96,13 @@ public class PanelInGame : MonoBehaviour {
 		Circle circle = killer.GetComponent<Circle>();
 		bool missed = circle && (circle.type == 0 || circle.type == 3);
 		resultsText.GetComponent<TextMeshProUGUI>().text = "Score <b>" + score + "</b>\nBest <b>" + DataScript.highScore + "</b>" + (missed ? "\nYou missed one!" : string.Empty);
+		// Offers already taken are left out, as the earn-bonus panel leaves out its tiles.
+		if (DataScript.followedOnTwitter)
+			offerBanners[2].SetActive(false);
+		if (DataScript.likedOnFacebook)
+			offerBanners[3].SetActive(false);
+		if (DataScript.reviewed)
+			offerBanners[4].SetActive(false);
 		gameOverView.SetActive(true);
 	}
 }

@@ -17,13 +17,11 @@ public class PanelRateGame : SlidePanel {
 		base.SetStatus(status);
 		Camera.main.GetComponent<MainCamera>().Blur(status);
 		if(!status) {
-			// A player who likes the game is sent to its store page; reset (an answer or the back
-			// key) clears the answer and goes back to the main menu.
-			if(userLikesTheGame) {
-				Application.OpenURL("market://details?id=com.examplestudio.soar");
-				DataScript.reviewed = true;
-				DataScript.instance.Save();
-			}
+			// A player who likes the game is sent to its store page through the earn-bonus panel's
+			// review tile (5); reset (an answer or the back key) clears the answer and goes back to
+			// the main menu.
+			if(userLikesTheGame)
+				Camera.main.GetComponent<MainCamera>().scriptPanelEarnBonus.bonuses[5].GetComponent<ButtonEarnCoin>().OnClick("review");
 			if(reset) {
 				reset = false;
 				userLikesTheGame = false;

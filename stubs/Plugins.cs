@@ -1,8 +1,8 @@
 // Stand-ins for the outside plug-ins; they record what the game asks and print "[tag] ..." lines:
-// PlayGamesPlatform: Google Play Games (events, real-time multiplayer; no opponent ever joins).
+// PlayGamesPlatform: Google Play Games (events, the quests UI, real-time multiplayer; no opponent ever joins).
 // TapjoyPlugin: the Tapjoy offer wall and its connection.
 // Blur, BlurEffect: the camera blur image effects (values only, nothing is drawn).
-// GoogleUniversalAnalytics: the Google Universal Analytics client.
+// GoogleUniversalAnalytics: the Google Universal Analytics client (its hits and the install's client id).
 // AdNetwork: the ad network (never has an ad).
 // DeviceApps: the device's list of installed apps, set by the host.
 // ShareSheet: the device's share sheet.
@@ -15,6 +15,7 @@ namespace GooglePlayGames {
 		public static PlayGamesPlatform Instance = new PlayGamesPlatform();
 		public BasicApi.Events.EventsClient Events = new BasicApi.Events.EventsClient();
 		public BasicApi.Multiplayer.RealTimeMultiplayerClient RealTime = new BasicApi.Multiplayer.RealTimeMultiplayerClient();
+		public void ShowQuestsUI() { EngineHost.output("[quests] shown"); }
 	}
 }
 
@@ -63,6 +64,11 @@ public class BlurEffect : MonoBehaviour {
 public class GoogleUniversalAnalytics {
 	public static List<string> hits = new List<string>();
 	public string appVersion;
+	// The client id of this install: made on first use and kept in PlayerPrefs, then reused.
+	public GoogleUniversalAnalytics() {
+		if (PlayerPrefs.GetString("GoogleUniversalAnalytics_clientID") == "")
+			PlayerPrefs.SetString("GoogleUniversalAnalytics_clientID", Guid.NewGuid().ToString());
+	}
 	public void sendEventHit(string category, string action) { Hit(category + " | " + action); }
 	public void sendEventHit(string category, string action, string label, int value) { Hit(category + " | " + action + " | " + label + " | " + value); }
 	static void Hit(string hit) {

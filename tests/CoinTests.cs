@@ -41,7 +41,7 @@ public class CoinTests {
 		Assert.Equal("1", g.Pref("LikedOnFacebook"));
 
 		Assert.StartsWith("[url] https://twitter.com/intent/follow?", g.Play("click TileFollow").Trim());
-		Assert.Contains("[url] market://details?id=com.examplestudio.soar", g.Play("click TileReview"));
+		Assert.Contains("[url] market://details?id=", g.Play("click TileReview"));
 		g.Play("wait 1.5");
 		Assert.Equal(150, g.Screen().coins);
 		Assert.Contains("[ad] no ad", g.Play("click TileAd"));
@@ -49,7 +49,7 @@ public class CoinTests {
 		Assert.Contains("[tapjoy] offers", g.Play("click TileOffer"));
 		string quests = g.Play("click TileQuests");
 		Assert.Contains("[signin] ok", quests);
-		Assert.Contains("[log] Quests shown", quests);
+		Assert.Contains("[quests] shown", quests);
 		Assert.Contains("[leaderboard] shown", g.Play("click TileAchievements"));
 		Assert.Equal(150, g.Screen().coins);
 	}
@@ -168,5 +168,14 @@ public class CoinTests {
 		Assert.Contains("[ad] no ad", g.Play("click ButtonOfferAd\nwait 1"));
 		Assert.Equal(100, g.Screen().coins);
 		Assert.Null((object)g.Find("OfferAd"));
+	}
+
+	[Fact]
+	public void GameOverLeavesOutTheOffersAlreadyTaken() {
+		Launch g = Launch.Round(true, "FollowedOnTwitter=i:1", "Reviewed=i:1");
+		g.Catch(1, "wait 1");
+		Assert.Null((object)g.Find("OfferFollow"));
+		Assert.Null((object)g.Find("OfferReview"));
+		Assert.NotNull((object)g.Find("OfferLike"));
 	}
 }

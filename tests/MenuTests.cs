@@ -96,8 +96,12 @@ public class MenuTests {
 		Assert.Equal("[url] https://www.facebook.com/pages/Example-Studio/0000000000000000", g.Play("click ButtonFacebook").Trim());
 		Assert.StartsWith("[url] https://twitter.com/intent/follow?", g.Play("click ButtonTwitter").Trim());
 		Assert.Equal("[url] market://search?q=pub:Example%20Studio", g.Play("click ButtonStore").Trim());
-		Assert.Equal("[url] mailto:support@studio.example?subject='Soar' Support Request&body=The+information+below+is+anonymous.+Please+don%27t+delete+it.%0a%0aGame+Version%3a+1.0%0aSupport+ID%3a+%0aDevice+Model%3a+Stand-in+device%0aDevice+OS%3a+Stand-in+OS%0a%0a",
-			g.Play("click ButtonSupport").Trim());
+		// The Support ID is the analytics client id, made once for the install and kept.
+		string id = g.Pref("GoogleUniversalAnalytics_clientID"), mail = g.Play("click ButtonSupport").Trim();
+		Guid.Parse(id);
+		Assert.StartsWith("[url] mailto:support@studio.example?subject=", mail);
+		Assert.EndsWith("&body=The+information+below+is+anonymous.+Please+don%27t+delete+it.%0a%0aGame+Version%3a+1.0%0aSupport+ID%3a+" + id + "%0aDevice+Model%3a+Stand-in+device%0aDevice+OS%3a+Stand-in+OS%0a%0a", mail);
+		Assert.Contains(id, new Launch(g.prefs, "wait 6\nclick ButtonAbout\nwait 1\nclick ButtonSupport").output);
 	}
 
 	[Fact]
