@@ -35,6 +35,11 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
     public void OnClick()
     {
+        // A used offer ignores further taps until its banner is shown again.
+        if (!available)
+        {
+            return;
+        }
         switch (bonusIndex)
         {
             // The ad offer is marked used and dismissed right away, and no coins are granted here.
@@ -170,6 +175,11 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // The save runs for every case, before any delayed Reward coroutine pays out. Those coins
         // are saved only by whatever saves next.
         DataScript.instance.Save();
+    }
+
+    void OnEnable()
+    {
+        available = true;
     }
 
     /// <summary>

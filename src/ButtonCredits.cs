@@ -33,7 +33,7 @@ public class ButtonCredits : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 			string email = "support@studio.example";
 			string subject = "'Soar' Support Request";
 			// The body is escaped so the line breaks and spaces survive inside the mailto link.
-			string body = WWW.EscapeURL("The information below is anonymous. Please don't delete it.\n\n" + "Game Version: " + GameObject.FindGameObjectWithTag("Analytics").GetComponent<Analytics>().appVersion + "\nSupport ID: "  +	PlayerPrefs.GetString("GoogleUniversalAnalytics_clientID") + "\nDevice Model: " + SystemInfo.deviceModel + "\nDevice OS: " + SystemInfo.operatingSystem +  "\n\n");
+			string body = WWW.EscapeURL("The information below is anonymous. Please don't delete it.\n\n" + "Game Version: " + GameObject.FindGameObjectWithTag("Analytics").GetComponent<Analytics>().appVersion + "\nSupport ID: "  +	PlayerPrefs.GetString("GoogleUniversalAnalytics_clientID") + "\nDevice Model: " + SystemInfo.deviceModel + "\nDevice OS: " + SystemInfo.operatingSystem +  "\n\n").Replace("+", "%20");
 
 			Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
 		}

@@ -184,9 +184,9 @@ public class Circle : MonoBehaviour {
 
                 if(firstCircleType == 2) {
                     // Rerolls until the circle spawns at least 4 units from the leaf horizontally.
-                    // This relies on such a spot existing within x -4 to 4.
+                    // This relies on such a spot existing within x -4 to 4 (int bounds exclude 5).
                     while(Mathf.Abs(leaf.transform.position.x - posTmp.x) < 4.0f) {
-                        posTmp = new Vector3(Random.Range(-4, 4), 5.25f, 0.0f);
+                        posTmp = new Vector3(Random.Range(-4, 5), 5.25f, 0.0f);
                     }
                     myTransform.position = posTmp;
 
@@ -508,9 +508,10 @@ public class Circle : MonoBehaviour {
                             }
                         }
 
-                        // Rerolls until the spot is clear. This loops forever if active circles
-                        // cover the whole range.
-                        while(closeToOther) {
+                        // Rerolls until the spot is clear. If active circles cover the whole range,
+                        // it gives up after 100 tries and keeps the last spot.
+                        int tries = 0;
+                        while(closeToOther && tries++ < 100) {
                             closeToOther = false;
                             posID = UnityEngine.Random.Range(-85, 85);
 
@@ -523,6 +524,7 @@ public class Circle : MonoBehaviour {
                                 }
                             }
                         }
+                        posInt = posID;
                     }
 
                     if(leafScript == null && leaf != null) {

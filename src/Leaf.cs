@@ -435,7 +435,7 @@ public class Leaf : MonoBehaviour {
 	void Update () {
 		// Hidden input: the Menu key or "o" adds 10 points through the same text, level-up and
 		// score-display path as a caught circle.
-		if (Input.GetKey (KeyCode.Menu) || Input.GetKeyDown ("o")) {
+		if (Input.GetKeyDown (KeyCode.Menu) || Input.GetKeyDown ("o")) {
 			score += 10;
 			if (DataScript.matchInProgress) {
 				myScore.GetComponent<TextMeshProUGUI> ().text = score + "";
@@ -583,9 +583,8 @@ public class Leaf : MonoBehaviour {
 		if (!PanelInGame.gameOver) {
 			float absoluteSpeed = Mathf.Sqrt (myVelocity.x * myVelocity.x + myVelocity.y * myVelocity.y);
 			distanceTravelled += absoluteSpeed * Time.deltaTime;
-			// currentSpeed divides by deltaTime a second time, so it depends on frame time as well
-			// as speed; highSpeed keeps the largest value of it.
-			currentSpeed = absoluteSpeed / Time.deltaTime;
+			// highSpeed keeps the largest speed flown.
+			currentSpeed = absoluteSpeed;
 			highSpeed = currentSpeed > highSpeed ? currentSpeed : highSpeed;
 			if (inWater)
 				timeUnderwater += Time.deltaTime;
@@ -1249,7 +1248,7 @@ public class Leaf : MonoBehaviour {
 						GameObject[] logArray = GameObject.FindGameObjectsWithTag ("PlusText");
 						foreach (GameObject log in logArray) {
 							if (log.GetComponent<TextMovement> ().type == 1
-							    && log.GetComponent<TextMeshPro> ().text == "Best Combo!") {
+							    && log.GetComponent<TextMeshPro> ().text == "<b>Best</b> Combo!") {
 								alreadyHasText = true;
 							}
 						}
@@ -1434,7 +1433,7 @@ public class Leaf : MonoBehaviour {
 							GameObject[] logArray = GameObject.FindGameObjectsWithTag("PlusText");
 							foreach(GameObject log in logArray) {
 								if(log.GetComponent<TextMovement>().type == 1 
-								   && log.GetComponent<TextMeshPro>().text == "Best Combo!") {
+								   && log.GetComponent<TextMeshPro>().text == "<b>Best</b> Combo!") {
 									alreadyHasText = true;
 								}
 							}
@@ -1660,7 +1659,7 @@ public class Leaf : MonoBehaviour {
 		CheckForLevelUp (scoreGained);
 		
 		// This event fires even when nothing was gained, sending 0.
-		if (inWater)
+		if (!inWater)
 			DataScript.instance.FireEvent("scoreAirborne", scoreGained);
 		if (scoreGained > 0) {
 			DataScript.instance.FireEvent("score", scoreGained);

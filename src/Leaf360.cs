@@ -27,7 +27,7 @@ public class Leaf360 : MonoBehaviour {
 		LineDrawer = GetComponent<LineRenderer>();
 
 		// thetaLimit runs 0 to 1.05, the share of the circle drawn; easeInBack overshoots so it
-		// passes 0.99 and fires the burst.
+		// passes 0.99 and fires the burst. Its early dip below 0 draws nothing.
 		LeanTween.value(gameObject, thetaLimit, 1.05f, 1.75f).setOnUpdate((float val) => {
 			thetaLimit = val;
 		}).setEase(LeanTweenType.easeInBack);
@@ -70,7 +70,7 @@ public class Leaf360 : MonoBehaviour {
 			thetaLimit = 1f;
 		// 480 steps of 0.01308997 rad (about 0.75 degrees) make 2π at thetaLimit 1; e.g. 0.5 gives
 		// 240 segments, half a circle.
-		int size = Mathf.RoundToInt(thetaLimit * 480f);
+		int size = Mathf.Max(0, Mathf.RoundToInt(thetaLimit * 480f));
 		LineDrawer.SetVertexCount(size + 1);
 		for(int i = 0; i < (size + 1); i++) {
 			Theta += 0.01308997f;

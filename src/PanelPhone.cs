@@ -58,7 +58,7 @@ public class PanelPhone : MonoBehaviour {
                     // Alpha tweens toward secs over secs / 2 seconds, then Dismiss runs. For
                     // example, secs 4 means 2 seconds from the current alpha toward 4, and the
                     // CanvasGroup clamps alpha at 1.
-                    tweenID = LeanTween.value(gameObject, myGroup.alpha, secs, secs / 2).setOnUpdate((float val) =>
+                    tweenID = LeanTween.value(gameObject, myGroup.alpha, secs, secs / 2f).setOnUpdate((float val) =>
                     {
                         myGroup.alpha = val;
                     }).setOnComplete(Dismiss).id;

@@ -162,7 +162,7 @@ public class CoinTests {
 		Assert.Contains("[share] My best score is ", g.Play("click ButtonOfferShare\nwait 1.5"));
 		Assert.Equal(50, g.Screen().coins);
 		Assert.Null((object)g.Find("OfferShare"));
-		Assert.Contains("[url] https://www.facebook.com/", g.Play("click ButtonOfferLike\nwait 1.5"));
+		Assert.Contains("[url] https://www.facebook.com/", g.Play("click ButtonOfferLike\nclick ButtonOfferLike\nwait 1.5"));
 		Assert.Equal(100, g.Screen().coins);
 		Assert.Equal("1", g.Pref("LikedOnFacebook"));
 		Assert.Contains("[ad] no ad", g.Play("click ButtonOfferAd\nwait 1"));

@@ -100,7 +100,7 @@ public class MenuTests {
 		string id = g.Pref("GoogleUniversalAnalytics_clientID"), mail = g.Play("click ButtonSupport").Trim();
 		Guid.Parse(id);
 		Assert.StartsWith("[url] mailto:support@studio.example?subject=", mail);
-		Assert.EndsWith("&body=The+information+below+is+anonymous.+Please+don%27t+delete+it.%0a%0aGame+Version%3a+1.0%0aSupport+ID%3a+" + id + "%0aDevice+Model%3a+Stand-in+device%0aDevice+OS%3a+Stand-in+OS%0a%0a", mail);
+		Assert.EndsWith("&body=The%20information%20below%20is%20anonymous.%20Please%20don%27t%20delete%20it.%0a%0aGame%20Version%3a%201.0%0aSupport%20ID%3a%20" + id + "%0aDevice%20Model%3a%20Stand-in%20device%0aDevice%20OS%3a%20Stand-in%20OS%0a%0a", mail);
 		Assert.Contains(id, new Launch(g.prefs, "wait 6\nclick ButtonAbout\nwait 1\nclick ButtonSupport").output);
 	}
 

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 // A round: steering, circles, scoring and stages, power-ups, pause, the phone hint.
@@ -118,6 +119,26 @@ public class RoundTests {
 		Screen s = g.Screen();
 		Assert.True(s.Shows("PlusText: +1"));
 		Assert.False(s.Shows("PlusText: +2"));
+	}
+
+	[Fact]
+	public void ANewCircleStillSpawnsWhenCirclesFillEveryLane() {
+		Launch g = Launch.Round();
+		Assert.True(Task.Run(() => {
+			for(int p = -76; p <= 76; p += 19)
+				g.Data.NewCircle(0, p, (float)g.Leaf.time, -1, 1f, g.V3(0, 8));
+			g.Data.NewCircle(0, 0, (float)g.Leaf.time, -1, 1f, g.V3(0, 8));
+			g.Play("wait 0.1");
+		}).Wait(20000));
+	}
+
+	[Fact]
+	public void ACatchInTheAirCountsTowardTheAirborneStreak() {
+		Launch g = Launch.Round();
+		dynamic objective = g.Data.currentObjective;
+		objective.eventName = "scoreAirborne";
+		g.Catch(0);
+		Assert.True(objective.progress > 0);
 	}
 
 	[Fact]

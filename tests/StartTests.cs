@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 // The splash, what the game opens with, the tutorial, and progress kept between launches.
@@ -54,7 +55,9 @@ public class StartTests {
 		Assert.NotEqual(y, (float)g.Leaf.transform.position.y);
 
 		dynamic circle = g.Tagged("Circle")[0];
-		g.OnBird(circle, "wait 0.6");
+		// Step two places the circle 4 or more units from a leaf just left of the centre.
+		g.Leaf.transform.position = g.V3(-0.5f, (float)g.Leaf.transform.position.y);
+		Assert.True(Task.Run(() => g.OnBird(circle, "wait 0.6")).Wait(20000));
 		Assert.Equal("Now catch this one.", g.Screen().Text("Directive"));
 		g.OnBird(circle, "wait 0.6");
 		Assert.Equal("Avoid this one.", g.Screen().Text("Directive"));
